@@ -413,7 +413,7 @@ namespace UnityEngine
         /// <summary>The upper bound is excluded.</summary>
         public static int Range(int minInclusive, int maxExclusive) => generator.Next(minInclusive, maxExclusive);
         /// <summary>Both bounds are included.</summary>
-        public static float Range(float min, float max) => min + (max - min) * generator.Next(0x1000001) / 0x1000000f;
+        public static float Range(float min, float max) => min + (max - min) * generator.Next(16777217) / 16777216f;
     }
 
     /// <summary>Kept in memory for the life of the process.</summary>
