@@ -50,8 +50,7 @@ namespace UnityEngine
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.doomed.Add((GameObject)obj);
 
-        public static T FindObjectOfType<T>() where T : Component =>
-            GameObject.all.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+        public static T FindObjectOfType<T>() where T : Component => Engine.Live<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -155,17 +154,17 @@ namespace UnityEngine
         public static void Frame()
         {
             LoadScene();
-            foreach (var behaviour in Live().Where(b => !b.started))
+            foreach (var behaviour in Live<MonoBehaviour>().Where(b => !b.started))
             {
                 behaviour.started = true;
                 behaviour.Send("Start", null);
             }
             if (Time.timeScale > 0)
             {
-                foreach (var behaviour in Live()) behaviour.Send("FixedUpdate", null);
+                foreach (var behaviour in Live<MonoBehaviour>()) behaviour.Send("FixedUpdate", null);
                 Physics2D.Step(Time.deltaTime);
             }
-            foreach (var behaviour in Live()) behaviour.Send("Update", null);
+            foreach (var behaviour in Live<MonoBehaviour>()) behaviour.Send("Update", null);
             foreach (var routine in routines.Where(r => r.frame < frameCount && !r.owner.gameObject.destroyed).ToList())
                 Step(routine);
             foreach (var gone in doomed.SelectMany(Tree).ToList())
@@ -185,8 +184,9 @@ namespace UnityEngine
         static IEnumerable<GameObject> Tree(GameObject root) =>
             root.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(root);
 
-        static List<MonoBehaviour> Live() =>
-            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList();
+        /// <summary>The components of that type on the scene's active objects.</summary>
+        internal static List<T> Live<T>() =>
+            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToList();
 
         internal static void Send(GameObject target, string message, params object[] args)
         {
@@ -311,15 +311,13 @@ namespace UnityEngine
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
-            var pair = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignored.Add(pair); else ignored.Remove(pair);
+            if (ignore) ignored.Add(Layers(layer1, layer2)); else ignored.Remove(Layers(layer1, layer2));
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) =>
-            Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && Distance(c, point) <= radius).ToArray<Collider2D>();
+            Engine.Live<BoxCollider2D>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && Distance(c, point) <= radius).ToArray<Collider2D>();
 
-        static List<BoxCollider2D> Colliders() =>
-            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<BoxCollider2D>()).ToList();
+        static (int, int) Layers(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
 
         static float Distance(BoxCollider2D box, Vector2 point)
         {
@@ -337,16 +335,16 @@ namespace UnityEngine
         /// <summary>Moves the bodies, then tells both sides of each pair that began to overlap.</summary>
         internal static void Step(float dt)
         {
-            foreach (var body in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()))
+            foreach (var body in Engine.Live<Rigidbody2D>())
                 body.transform.position += body.velocity * dt;
-            var colliders = Colliders();
+            var colliders = Engine.Live<BoxCollider2D>();
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     BoxCollider2D a = colliders[i], b = colliders[j];
-                    var layers = (Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer));
-                    if ((a.GetComponent<Rigidbody2D>() != null || b.GetComponent<Rigidbody2D>() != null) && !ignored.Contains(layers) && Overlap(a, b))
+                    if ((a.GetComponent<Rigidbody2D>() != null || b.GetComponent<Rigidbody2D>() != null)
+                        && !ignored.Contains(Layers(a.gameObject.layer, b.gameObject.layer)) && Overlap(a, b))
                         now.Add((a, b));
                 }
             var begun = now.Where(pair => !touching.Contains(pair)).ToList();
