@@ -48,7 +48,7 @@ public class Arrow_Enemy : MonoBehaviour
         
         if(col.gameObject.tag=="Arrow")
         {
-            As.PlayOneShot(death);
+            AudioSource.PlayClipAtPoint(death, transform.position);
             scoreSO.score++;
             scoreSO.textReady=false;
             // A kill resets the wrong-hit count, so the hint needs a fresh run of misses.

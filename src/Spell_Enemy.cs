@@ -44,7 +44,7 @@ public class Spell_Enemy : MonoBehaviour
     {
        if(col.gameObject.tag=="Spell")
         {
-            As.PlayOneShot(death);
+            AudioSource.PlayClipAtPoint(death, transform.position);
             scoreSO.score++;
             scoreSO.textReady=false;
             // A kill clears the miss count and hides the hint.

@@ -44,9 +44,8 @@ public class Weapon_Controller : MonoBehaviour
             }
             break;
             case 2:
-            // The bow never flips in Y; flipX is reset here, but flipY keeps whatever value the
-            // hammer or staff left.
-            sr.flipX=false;
+            // The bow never flips in Y, so the flip the hammer or staff left is reset.
+            sr.flipY=false;
             sr.sprite=bow;
             direction=Input.mousePosition-Camera.main.WorldToScreenPoint(transform.position);
             angle=Mathf.Atan2(direction.y,direction.x)*Mathf.Rad2Deg;

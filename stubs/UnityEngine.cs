@@ -462,6 +462,14 @@ namespace UnityEngine
     {
         public AudioClip lastPlayed;
         public void PlayOneShot(AudioClip clip) => lastPlayed = clip;
+
+        /// <summary>Plays on an object of its own, kept until the scene changes.</summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var source = new GameObject("One shot audio").AddComponent<AudioSource>();
+            source.transform.position = position;
+            source.PlayOneShot(clip);
+        }
     }
 
     /// <summary>Animates nothing; keeps its parameters.</summary>

@@ -229,6 +229,7 @@ public class GameTests
         Assert.NotNull(GameObject.Find(shot));
         Host.Run("wait 20");
         Assert.False(enemy.activeInHierarchy);
+        Assert.Contains(GameObject.all, g => g.activeInHierarchy && g.GetComponent<AudioSource>()?.lastPlayed?.name == "death");
         Assert.Null(GameObject.Find(shot));
         Assert.Equal(1, Score.score);
         Host.Run("click 12 -6.5");
