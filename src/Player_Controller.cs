@@ -139,7 +139,7 @@ public class Player_Controller : MonoBehaviour
         As.PlayOneShot(BowAttack);
         // Starting at the rigidbody position means the projectile may touch the player's own
         // collider, depending on layer setup.
-        GameObject projectileObject=Instantiate(RangeProjectile, rb.position, Quaternion.identity) as GameObject;
+        GameObject projectileObject=Instantiate(RangeProjectile, rb.position, Quaternion.identity);
            Projectile projectile=projectileObject.GetComponent<Projectile>(); 
             Vector2 direction = Input.mousePosition-Camera.main.WorldToScreenPoint(transform.position);
             float angle=Mathf.Atan2(direction.y,direction.x)*Mathf.Rad2Deg;
@@ -152,7 +152,7 @@ public class Player_Controller : MonoBehaviour
     void LaunchSpell()
     {
          As.PlayOneShot(SpellAttack);
-        GameObject projectileObject=Instantiate(SpellProjectile, rb.position, Quaternion.identity) as GameObject;
+        GameObject projectileObject=Instantiate(SpellProjectile, rb.position, Quaternion.identity);
            Projectile projectile=projectileObject.GetComponent<Projectile>(); 
             Vector2 direction = Input.mousePosition-Camera.main.WorldToScreenPoint(transform.position);
             float angle=Mathf.Atan2(direction.y,direction.x)*Mathf.Rad2Deg;
