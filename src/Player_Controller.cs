@@ -166,14 +166,14 @@ public class Player_Controller : MonoBehaviour
         As.PlayOneShot(MeleeAttack);
         // Every enemy-layer collider in range dies at once, whatever its type, and each adds one
         // point.
-        Collider2D[] AttackPlayers=Physics2D.OverlapCircleAll(swingPos.position,swingRange,enemies);
-        for(int i=0;i<AttackPlayers.Length;i++)
+        Collider2D[] hitEnemies=Physics2D.OverlapCircleAll(swingPos.position,swingRange,enemies);
+        for(int i=0;i<hitEnemies.Length;i++)
         {
             As.PlayOneShot(death);
             scoreSO.score++;
             scoreSO.textReady=false;
             scoreSO.displayText=0;
-            Destroy(AttackPlayers[i].gameObject);
+            Destroy(hitEnemies[i].gameObject);
         }
         anim.SetTrigger("Attack");
     }
