@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 public class Bridge_Controller : MonoBehaviour
 {
     private int RandomEnemy;
-    private int EnemiesSpawned;
+    private int WavesSpawned;
     private float Spawn;
     private float maxSpawn;
     private float Spawn_melee;
@@ -55,10 +55,10 @@ public class Bridge_Controller : MonoBehaviour
         if(Spawn<0)
         {
             Spawn=maxSpawn;
-            EnemiesSpawned++;
+            WavesSpawned++;
             // Every tenth wave adds one enemy per wave and shortens both intervals by 0.2s, down
             // to about 0.4s for ranged and 2s for melee.
-            if(EnemiesSpawned%10==0)
+            if(WavesSpawned%10==0)
             {
                 multipleSpawns+=1;
                 if(maxSpawn>0.5f)
