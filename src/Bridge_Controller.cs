@@ -28,7 +28,6 @@ public class Bridge_Controller : MonoBehaviour
     public GameObject RangeEnemy;
     public GameObject MagicEnemy;
     public LeaderBoard leaderBoard;
-    GameObject Temp;
     void Start()
     {
         // The score asset outlives the scene, so it is zeroed at the start of each run.
@@ -78,10 +77,10 @@ public class Bridge_Controller : MonoBehaviour
                 switch(RandomEnemy)
                 {
                     case 2:
-                    Temp=Instantiate(RangeEnemy, new Vector3(Random.Range(-10.5f,11.5f),10,0), Quaternion.identity);
+                    Instantiate(RangeEnemy, new Vector3(Random.Range(-10.5f,11.5f),10,0), Quaternion.identity);
                     break;
                     case 3:
-                    Temp=Instantiate(MagicEnemy, new Vector3(Random.Range(-10.5f,11.5f),10,0), Quaternion.identity);
+                    Instantiate(MagicEnemy, new Vector3(Random.Range(-10.5f,11.5f),10,0), Quaternion.identity);
                     break;
                 }
             }
@@ -90,7 +89,7 @@ public class Bridge_Controller : MonoBehaviour
         if(Spawn_melee<0)
         {
             Spawn_melee=Spawn_melee_max;
-            Temp=Instantiate(MeleeEnemy, new Vector3(Random.Range(-10.5f,11.5f),10,0), Quaternion.identity);
+            Instantiate(MeleeEnemy, new Vector3(Random.Range(-10.5f,11.5f),10,0), Quaternion.identity);
         }
     }
     private void OnCollisionEnter2D(Collision2D col) 
