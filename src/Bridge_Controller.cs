@@ -16,7 +16,7 @@ public class Bridge_Controller : MonoBehaviour
     private float Spawn_melee;
     private float Spawn_melee_max;
     private int health=3;
-    private float quick;
+    private float elapsedTime;
     private float multipleSpawns=1;
     public Image life_1;
     public Image life_2;
@@ -35,7 +35,7 @@ public class Bridge_Controller : MonoBehaviour
         maxSpawn=4;
         Spawn_melee_max=4;
         Spawn_melee=2;
-        quick=0;
+        elapsedTime=0;
     }
 
     // Update is called once per frame
@@ -47,7 +47,7 @@ public class Bridge_Controller : MonoBehaviour
             scoreSO.highScore = scoreSO.score;
             PlayerPrefs.SetInt("HighScore", scoreSO.highScore);
         }
-        quick+=Time.deltaTime;
+        elapsedTime+=Time.deltaTime;
         // Spawn starts at 0, so the first ranged wave comes on the first frame.
         Spawn=Spawn-Time.deltaTime;
         Spawn_melee=Spawn_melee-Time.deltaTime;
