@@ -11,14 +11,12 @@ public class Arrow_Enemy : MonoBehaviour
     private float timer;
     private Rigidbody2D rb; 
     public int speed;
-    AudioSource As;
     public AudioClip death;
     // Start is called before the first frame update
     void Start()
     {
         timer=-1;
         rb=GetComponent<Rigidbody2D>();
-        As=GetComponent<AudioSource>();
         // Multiplying by deltaTime makes the fall speed depend on the frame time at the moment of
         // the call.
         rb.velocity= new Vector3(0,-speed *Time.deltaTime,0);

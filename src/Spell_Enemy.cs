@@ -10,14 +10,12 @@ public class Spell_Enemy : MonoBehaviour
     private float timer;
     private Rigidbody2D rb; 
     public int speed;
-    AudioSource As;
     public AudioClip death;
     // Start is called before the first frame update
     void Start()
     {
         timer=-1;
         rb=GetComponent<Rigidbody2D>();
-        As=GetComponent<AudioSource>();
         // This velocity scales with deltaTime, so it depends on the frame time at spawn.
         rb.velocity= new Vector3(0,-speed *Time.deltaTime,0);
     }
